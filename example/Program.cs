@@ -63,7 +63,7 @@ public static class Program
 				}
 				break;
 			case "touch":
-				Touch(words);
+				QueueTouch(words);
 				break;
 			case "click":
 				clicks.Add(words[1]);
@@ -125,7 +125,7 @@ public static class Program
 	/// <summary>
 	/// touch X Y began|ended [FINGER]
 	/// </summary>
-	private static void Touch(string[] words)
+	private static void QueueTouch(string[] words)
 	{
 		float x = 0f, y = 0f;
 		int finger = 0;
