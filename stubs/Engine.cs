@@ -52,7 +52,7 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			clock += deltaTime;
 			Input.touches = touches;
-			foreach (MonoBehaviour behaviour in Running().Where(b => !b.started))
+			foreach (MonoBehaviour behaviour in Behaviours().Where(b => !b.started))
 			{
 				if (IsRunning(behaviour))
 				{
@@ -64,7 +64,7 @@ namespace UnityEngine
 			{
 				input();
 			}
-			foreach (MonoBehaviour behaviour in Running().Where(b => b.started))
+			foreach (MonoBehaviour behaviour in Behaviours().Where(b => b.started))
 			{
 				if (IsRunning(behaviour))
 				{
@@ -187,9 +187,10 @@ namespace UnityEngine
 			invokes.Add(Tuple.Create(target, methodName, clock + time));
 		}
 
-		private static List<MonoBehaviour> Running()
+		// Each is checked again when its turn comes: those before it may stop it.
+		private static List<MonoBehaviour> Behaviours()
 		{
-			return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(IsRunning).ToList();
+			return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 		}
 
 		private static bool IsRunning(MonoBehaviour behaviour)
