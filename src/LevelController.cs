@@ -113,7 +113,7 @@ public class LevelController : MonoBehaviour
 		boolMessageFire = new BoolNotification(NotificationType.OnTouchedScreenFire, false);
 		floatMessage = new FloatNotification(NotificationType.OnSpeedUp, 0f);
 		
-		state = LevelController.GameState.OnIntro;
+		state = GameState.OnIntro;
 		
 		AirplaneSelected = SingletonPlayerPref.Instance.PlayerAirplane;
 		
@@ -185,7 +185,7 @@ public class LevelController : MonoBehaviour
 	{
 		switch (state)
 		{
-		case LevelController.GameState.OnGamePlay:
+		case GameState.OnGamePlay:
 			// Spawn an enemy airplane every N seconds.
 			totalTime += Time.deltaTime;
 			// An enemy spawn is posted each time a random wait between EnemyMinSpawnTime and
@@ -344,7 +344,7 @@ public class LevelController : MonoBehaviour
 				}
 			}
 			break;
-		case LevelController.GameState.OnGameOver:
+		case GameState.OnGameOver:
 			totalTimeForGameOver += Time.deltaTime;
 			// fadeOut is set fadeInOutTime before the end; with the defaults that is 2.75 s. The
 			// else means the game-over UI appears on a later frame.
@@ -373,7 +373,7 @@ public class LevelController : MonoBehaviour
 				Background.height = Screen.height;
 				
 				// Leaving OnGameOver makes this block run only once.
-				state = LevelController.GameState.OnWaitingUserResponse;
+				state = GameState.OnWaitingUserResponse;
 			}
 			break;
 		}
@@ -395,7 +395,7 @@ public class LevelController : MonoBehaviour
 	void OnEnemyDestroyed(Notification note)
 	{
 		// Kills score only during gameplay, so hits that land after death add no points.
-		if (state == LevelController.GameState.OnGamePlay)
+		if (state == GameState.OnGamePlay)
 		{
 			scoreCounter += ScoreIncrementEnemy;
 			ScoreLabel.text = scoreCounter.ToString();
@@ -425,7 +425,7 @@ public class LevelController : MonoBehaviour
 	/// </summary>
 	void OnIntroDone(Notification note)
 	{
-		state = LevelController.GameState.OnGamePlay;
+		state = GameState.OnGamePlay;
 	}
 	
 	/// <summary>
@@ -620,7 +620,7 @@ public class LevelController : MonoBehaviour
 		startFireCooldown = false;
 		fadeOut = false;
 		
-		state = LevelController.GameState.OnGamePlay;
+		state = GameState.OnGamePlay;
 		
 		PlayerControls plControls = playerAirplane.GetComponent<PlayerControls>();
 		// The player gets InvulnerabilityTime seconds of protection on respawn.
