@@ -271,8 +271,7 @@ public class LevelController : MonoBehaviour
 				}
 			}
 			
-			int iMaxFingers = Input.touchCount;
-			for (int i = 0; i < iMaxFingers; i++)
+			for (int i = 0; i < Input.touchCount; i++)
 			{
 				Touch touch = Input.GetTouch(i);
 				
@@ -412,10 +411,7 @@ public class LevelController : MonoBehaviour
 		
 		// Damage must arrive as a FloatNotification, or the cast throws. 20 damage against 100 HP
 		// removes 0.2 of the bar.
-		FloatNotification fNote = (FloatNotification)note;
-		
-		float damage = fNote.varFloat;
-		damage = damage / maxPlayerHealth;
+		float damage = ((FloatNotification)note).varFloat / maxPlayerHealth;
 		
 		LifeBar.fillAmount -= damage;
 	}
